@@ -83,7 +83,7 @@ namespace HistoryEditor
 
             // システムのタイムゾーンをセットしておく
             TimeSpan localOffset = TimeZone.CurrentTimeZone.GetUtcOffset(DateTime.Now);
-            _timeZone = String.Format("{0}:{1}", localOffset.Hours.ToString("D02"), localOffset.Minutes.ToString("D02"));
+            _timeZone = String.Format("{0}:{1}", localOffset.Hours.ToString("D02"), Math.Abs(localOffset.Minutes).ToString("D02"));
 
         }
 

@@ -102,6 +102,7 @@ namespace HistoryEditor
             }
             catch (Exception)
             {
+                doc = null;
             }
             return doc;
         }
@@ -185,11 +186,11 @@ namespace HistoryEditor
             if (delimitedByT.Length > 1)
             {
                 // 時分秒+時差が取れるはず
-                string[] commaString = delimitedByT[1].Split(new Char[] { '+', '-' });
+                string[] commaString = delimitedByT[1].Replace("Z", "+00:00").Split(new Char[] { '+', '-' });
                 if (commaString.Length > 0)
                 {
                     // 時分秒
-                    string[] splitCommaString = commaString[0].Split(new Char[] { ':' });
+                    string[] splitCommaString = commaString[0].Split(new Char[] { ':', '.' });
                     if (splitCommaString.Length > 0)
                     {
                         hour = int.Parse(splitCommaString[0]);

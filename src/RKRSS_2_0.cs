@@ -59,7 +59,7 @@ namespace HistoryEditor
                     }
                     needsLocalTimeZone = true;
                 }
-                else if (timeZoneStr.Length == 3)
+                else if (timeZoneStr.Length == 2 || timeZoneStr.Length == 3)
                 {
                     // とりあえず "JST" のようなケースに対応
                     result += " " + timeZoneStr;
@@ -177,7 +177,7 @@ namespace HistoryEditor
                 if (fragment.Length >= 5)
                 {
                     string tz = fragment[4];
-                    if (tz.Length == 3)
+                    if (tz.Length == 2 || tz.Length == 3)
                     {
                         outTimeZoneStr = tz;
                     }

@@ -74,6 +74,13 @@ namespace HistoryEditor
             Assert.Equal("-05:00", doc.ArticleList[2].ArticleTimeZone);
 
             Assert.Null(new RKRSS_1_0_Decoder().ReadFromFile(WriteTemp("<rss version=\"2.0\"><channel/></rss>")));
+
+            // UTCの"Z"と秒の小数部も読める。日付が壊れていれば失敗(null)
+            string items = "<channel><items><rdf:Seq><rdf:li rdf:resource=\"http://example.com/a\"/></rdf:Seq></items></channel><item rdf:about=\"http://example.com/a\"><dc:date>";
+            doc = new RKRSS_1_0_Decoder().ReadFromFile(WriteTemp(RDF_HEAD + items + "2008-09-01T12:00:00.5Z</dc:date></item></rdf:RDF>"));
+            Assert.Equal(new DateTime(2008, 9, 1, 12, 0, 0), doc.ArticleList[0].ArticleDateTime);
+            Assert.Equal("00:00", doc.ArticleList[0].ArticleTimeZone);
+            Assert.Null(new RKRSS_1_0_Decoder().ReadFromFile(WriteTemp(RDF_HEAD + items + "2008-xx-01</dc:date></item></rdf:RDF>")));
         }
 
         [Fact]
@@ -121,6 +128,12 @@ namespace HistoryEditor
             Assert.Equal("GMT", doc.ArticleList[1].ArticleTimeZone);
 
             Assert.Null(new RKRSS_2_0_Decoder().ReadFromFile(WriteTemp(RDF_HEAD + "</rdf:RDF>")));
+
+            // 2文字のタイムゾーン名もそのまま書き戻せる
+            doc = new RKRSS_2_0_Decoder().ReadFromFile(WriteTemp("<rss version=\"2.0\"><channel><item><pubDate>01 Sep 2008 08:30:00 UT</pubDate></item></channel></rss>"));
+            Assert.Equal("UT", doc.ArticleList[0].ArticleTimeZone);
+            Assert.True(new RKRSS_2_0_Encoder().WriteToFile(doc, path));
+            Assert.Contains("08:30:00 UT</pubDate>", File.ReadAllText(path));
         }
 
         [Fact]
