@@ -36,15 +36,15 @@ namespace HistoryEditor
                 // itemsノード(子供に<rdf:li>がいる)、itemノードを探索
                 XmlElement itemsNode = null;
                 XmlElement rdfSeqNode = null;
-                XmlNodeList itemsNodeArray = channelNode.GetElementsByTagName("items");
-                if (itemsNodeArray != null && itemsNodeArray.Count > 0)
+                XmlNodeList nodeArray = channelNode.GetElementsByTagName("items");
+                if (nodeArray != null && nodeArray.Count > 0)
                 {
-                    itemsNode = (XmlElement)itemsNodeArray[0];
+                    itemsNode = (XmlElement)nodeArray[0];
                 }
-                itemsNodeArray = itemsNode.GetElementsByTagName("rdf:Seq");
-                if (itemsNodeArray != null && itemsNodeArray.Count > 0)
+                nodeArray = itemsNode.GetElementsByTagName("rdf:Seq");
+                if (nodeArray != null && nodeArray.Count > 0)
                 {
-                    rdfSeqNode = (XmlElement)itemsNodeArray[0];
+                    rdfSeqNode = (XmlElement)nodeArray[0];
                 }
                 // <rdf:li>リストを取得しておく
                 XmlNodeList liNodeArray = null;
@@ -66,20 +66,20 @@ namespace HistoryEditor
                 doc = new RKDocument();
 
                 /* ウェブサイト情報 */
-                itemsNodeArray = channelNode.GetElementsByTagName("title");
-                if (itemsNodeArray != null && itemsNodeArray.Count > 0)
+                nodeArray = channelNode.GetElementsByTagName("title");
+                if (nodeArray != null && nodeArray.Count > 0)
                 {
-                    doc.WebSiteInfo.WebSiteName = itemsNodeArray[0].InnerText;
+                    doc.WebSiteInfo.WebSiteName = nodeArray[0].InnerText;
                 }
-                itemsNodeArray = channelNode.GetElementsByTagName("link");
-                if (itemsNodeArray != null && itemsNodeArray.Count > 0)
+                nodeArray = channelNode.GetElementsByTagName("link");
+                if (nodeArray != null && nodeArray.Count > 0)
                 {
-                    doc.WebSiteInfo.WebSiteURL = itemsNodeArray[0].InnerText;
+                    doc.WebSiteInfo.WebSiteURL = nodeArray[0].InnerText;
                 }
-                itemsNodeArray = channelNode.GetElementsByTagName("description");
-                if (itemsNodeArray != null && itemsNodeArray.Count > 0)
+                nodeArray = channelNode.GetElementsByTagName("description");
+                if (nodeArray != null && nodeArray.Count > 0)
                 {
-                    doc.WebSiteInfo.SiteDescription = itemsNodeArray[0].InnerText;
+                    doc.WebSiteInfo.SiteDescription = nodeArray[0].InnerText;
                 }
                 // このファイルのURL
                 doc.WebSiteInfo.FileURL = channelNode.GetAttribute("rdf:about");
@@ -186,42 +186,42 @@ namespace HistoryEditor
             if (delimitedByT.Length > 1)
             {
                 // 時分秒+時差が取れるはず
-                string[] commaString = delimitedByT[1].Replace("Z", "+00:00").Split(new Char[] { '+', '-' });
-                if (commaString.Length > 0)
+                string[] delimitedBySign = delimitedByT[1].Replace("Z", "+00:00").Split(new Char[] { '+', '-' });
+                if (delimitedBySign.Length > 0)
                 {
                     // 時分秒
-                    string[] splitCommaString = commaString[0].Split(new Char[] { ':', '.' });
-                    if (splitCommaString.Length > 0)
+                    string[] hhmmss = delimitedBySign[0].Split(new Char[] { ':', '.' });
+                    if (hhmmss.Length > 0)
                     {
-                        hour = int.Parse(splitCommaString[0]);
+                        hour = int.Parse(hhmmss[0]);
                     }
-                    if (splitCommaString.Length > 1)
+                    if (hhmmss.Length > 1)
                     {
-                        minute = int.Parse(splitCommaString[1]);
+                        minute = int.Parse(hhmmss[1]);
                     }
-                    if (splitCommaString.Length > 2)
+                    if (hhmmss.Length > 2)
                     {
-                        second = int.Parse(splitCommaString[2]);
+                        second = int.Parse(hhmmss[2]);
                     }
                     if (second > 60)
                     {
                         // 時差が付いてない場合は、二つ目が秒ではなく時差になっているので、その場合対処する
-                        if (splitCommaString.Length > 3)
+                        if (hhmmss.Length > 3)
                         {
-                            if (splitCommaString[2].Length >= 3)
+                            if (hhmmss[2].Length >= 3)
                             {
                                 // 8桁じゃないと成り立たないので
-                                second = int.Parse(splitCommaString[2].Substring(0, 2));
-                                string tzStr = "+" + splitCommaString[2].Substring(2, splitCommaString[2].Length - 2) + ":" + splitCommaString[3];
-                                commaString = new string[2] { commaString[0], tzStr };
+                                second = int.Parse(hhmmss[2].Substring(0, 2));
+                                string tzStr = "+" + hhmmss[2].Substring(2, hhmmss[2].Length - 2) + ":" + hhmmss[3];
+                                delimitedBySign = new string[2] { delimitedBySign[0], tzStr };
                             }
                         }
                     }
                 }
-                if (commaString.Length > 1)
+                if (delimitedBySign.Length > 1)
                 {
                     // TimeZoneの部分
-                    string[] hhmm = commaString[1].Split(new Char[] { ':' });
+                    string[] hhmm = delimitedBySign[1].Split(new Char[] { ':' });
                     if (hhmm.Length >= 2 && hhmm[0].Length > 0 && hhmm[1].Length > 0)
                     {
                         // 時差の部分
@@ -231,7 +231,7 @@ namespace HistoryEditor
                             int m = int.Parse(hhmm[1]);
                             timezoneString = String.Format("{0}:{1}", h.ToString("D2"), m.ToString("D2"));
                             // マイナスの時差は符号を残す
-                            int signIndex = commaString[0].Length;
+                            int signIndex = delimitedBySign[0].Length;
                             if (delimitedByT[1].Length > signIndex && delimitedByT[1][signIndex] == '-')
                             {
                                 timezoneString = "-" + timezoneString;
