@@ -12,7 +12,7 @@ namespace HistoryEditor
         /// </summary>
         /// <param name="dateTime">日時</param>
         /// <param name="timeZoneStr">タイムゾーン(+/-HH:mm)</param>
-        /// <returns>RCF822文字列</returns>
+        /// <returns>RFC822文字列</returns>
         public static string GetRFC822DateTimeString(DateTime dateTime, string timeZoneStr)
         {
             string[] dayOfWeekStrArray = {
@@ -33,7 +33,7 @@ namespace HistoryEditor
                 dateTime.Second.ToString("D02")
             );
             // optional " +0900"
-            bool needsLocalTimeZone = false;
+            bool timeZoneAdded = false;
             if (timeZoneStr != null)
             {
                 // とりあえず "+06:00" のようなケースに対応
@@ -57,20 +57,19 @@ namespace HistoryEditor
                         result += " " + timeString;
 
                     }
-                    needsLocalTimeZone = true;
+                    timeZoneAdded = true;
                 }
                 else if (timeZoneStr.Length == 2 || timeZoneStr.Length == 3)
                 {
                     // とりあえず "JST" のようなケースに対応
                     result += " " + timeZoneStr;
-                    needsLocalTimeZone = true;
+                    timeZoneAdded = true;
                 }
             }
-            if (!needsLocalTimeZone)
+            if (!timeZoneAdded)
             {
                 // とりあえずローカルタイムゾーンを付ける
-                TimeZone tz = TimeZone.CurrentTimeZone;
-                TimeSpan ts = tz.GetUtcOffset(DateTime.Now);
+                TimeSpan ts = TimeZone.CurrentTimeZone.GetUtcOffset(DateTime.Now);
                 if(ts.TotalMinutes == 0) {
                     result += " GMT";
                 } else {
@@ -222,7 +221,7 @@ namespace HistoryEditor
         /// </summary>
         public static string LINK = "link";
         /// <summary>
-        /// <description>description
+        /// <description>
         /// </summary>
         public static string DESCRIPTION = "description";
         /// <summary>
